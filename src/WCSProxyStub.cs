@@ -44,7 +44,7 @@ namespace Renlerio.Services.WebConfigurator.Contracts {
             }
 
             WebConfigSvcClient client = new WebConfigSvcClient(binding ?? GetDefaultServiceBinding(useSsl, useMessageCertificate), address);
-            client.Endpoint.Contract = ContractDescription.GetContract(typeof(IWebConfig), typeof(WebConfigSvcClient));
+            client.Endpoint.Contract = ContractDescription.GetContract(typeof(IWebConfig));
 
             if (useMessageCertificate) {
                 client.ClientCredentials.ClientCertificate.Certificate = serviceCertificate;

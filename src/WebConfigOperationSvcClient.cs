@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel.Description;
-using Renlerio.MPC.Common.Web.Security;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 
@@ -31,7 +30,7 @@ namespace Renlerio.Services.WebConfigurator.Contracts
 
             var endpoint = new EndpointAddress(serviceUri);
             var svcClient = new WebConfigOperationSvcClient(binding ?? GetDefaultServiceBinding(isHttps), endpoint);
-            svcClient.Endpoint.Contract = ContractDescription.GetContract(typeof(IWebConfigStatelessOperations), typeof(WebConfigOperationSvcClient));
+            svcClient.Endpoint.Contract = ContractDescription.GetContract(typeof(IWebConfigStatelessOperations));
 
             return svcClient;
         }

@@ -60,7 +60,7 @@ namespace Renlerio.Services.WebConfigurator.Contracts
             }
 
             var svcClient = new MSAxWebConfigSvcClient(binding ?? GetDefaultServiceBinding(isHttps, isX509), endpoint);
-            svcClient.Endpoint.Contract = ContractDescription.GetContract(typeof(IMSAxWebConfig), typeof(MSAxWebConfigSvcClient));
+            svcClient.Endpoint.Contract = ContractDescription.GetContract(typeof(IMSAxWebConfig));
 
             if (isX509)
             {

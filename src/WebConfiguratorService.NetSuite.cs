@@ -64,7 +64,7 @@ namespace Renlerio.Services.WebConfigurator.Contracts
             }
 
             var svcClient = new NetSuiteWebConfigSvcClient(binding ?? GetDefaultServiceBinding(isHttps, isX509), endpoint);
-            svcClient.Endpoint.Contract = ContractDescription.GetContract(typeof(INetSuiteWebConfig), typeof(NetSuiteWebConfigSvcClient));
+            svcClient.Endpoint.Contract = ContractDescription.GetContract(typeof(INetSuiteWebConfig));
 
             if (isX509)
             {
