@@ -12,6 +12,8 @@ using Newtonsoft.Json;
 using Renlerio.Common.Security;
 using Renlerio.MPC.Common;
 using Renlerio.MPC.Common.Documents;
+using Renlerio.MPC.Common.Integration.MSAx.Service.DataContracts;
+using Renlerio.MPC.Common.Integration.NetSuite.Service.DataContracts;
 using Renlerio.MPC.Common.StateManagement;
 using Renlerio.Services.WebConfigurator.Contracts;
 using Configuration = Renlerio.Services.WebConfigurator.Contracts.Configuration;
@@ -20,11 +22,12 @@ using LineItemDocument = Renlerio.MPC.Common.Documents.Configuration;
 namespace WebConfiguratorStandIn
 {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
-    public class WebConfiguratorService : IWebConfig
+    public class WebConfiguratorService : IMSAxWebConfig, INetSuiteWebConfig, IWebConfigStatelessOperations
     {
         public const string DefaultAddress = "net.tcp://localhost:8733/WebConfigurator/";
 
         private static int lastLineItemId = 1000;
+        private static readonly Dictionary<string, ExpNetSuiteResult[]> jobs = new Dictionary<string, ExpNetSuiteResult[]>();
 
         private readonly Stack<CompatEngine> undo = new Stack<CompatEngine>();
         private bool signedIn;
@@ -39,12 +42,15 @@ namespace WebConfiguratorStandIn
             Thread.Sleep(Timeout.Infinite);
         }
 
-        /// <summary>Opens the host on the base address, with the endpoint WebConfig.</summary>
+        /// <summary>Opens the host on the base address, with the endpoints WebConfig, MSAx, NetSuite and Operations.</summary>
         public static ServiceHost Open(string baseAddress)
         {
             var host = new ServiceHost(typeof(WebConfiguratorService), new Uri(baseAddress));
             var binding = new NetTcpBinding(SecurityMode.None);
             host.AddServiceEndpoint(typeof(IWebConfig), binding, "WebConfig");
+            host.AddServiceEndpoint(typeof(IMSAxWebConfig), binding, "MSAx");
+            host.AddServiceEndpoint(typeof(INetSuiteWebConfig), binding, "NetSuite");
+            host.AddServiceEndpoint(typeof(IWebConfigStatelessOperations), binding, "Operations");
             host.Open();
             return host;
         }
@@ -275,6 +281,115 @@ namespace WebConfiguratorStandIn
 
         #endregion
 
+        #region MSAx and NetSuite
+
+        /// <summary>Saves as SaveConfiguration; one record per line item saved under the session's header.</summary>
+        public IEnumerable<ExpAxProcessedRecordResult> SaveAxConfiguration(SaveProcessFlags processFlags)
+        {
+            if (Graph.CompatEngine == null)
+                return new[] { new ExpAxProcessedRecordResult { Success = false } };
+            SaveConfiguration();
+            return Metadata(header).LineItemIds.Select(id => new ExpAxProcessedRecordResult { LineItemId = id, Success = true }).ToArray();
+        }
+
+        /// <summary>One work order per saved line item of the header.</summary>
+        public IEnumerable<ExpNetSuiteResult> CreateWorkOrdersForSalesOrder(ConfigHeader header)
+        {
+            return Metadata(header).LineItemIds.Select(id => new ExpNetSuiteResult { LineItemId = id, WorkOrderId = "WO-" + header.Id + "-" + id, Success = true }).ToArray();
+        }
+
+        public IEnumerable<ExpNetSuiteResult> CreateWorkOrdersForSalesOrderJob(ConfigHeader header)
+        {
+            string jobId = Guid.NewGuid().ToString("N");
+            ExpNetSuiteResult[] results = CreateWorkOrdersForSalesOrder(header).ToArray();
+            foreach (ExpNetSuiteResult result in results)
+                result.JobId = jobId;
+            lock (jobs)
+                jobs[jobId] = results;
+            return new[] { new ExpNetSuiteResult { JobId = jobId, Success = true } };
+        }
+
+        public IEnumerable<ExpNetSuiteResult> GetWorkOrdersJobStatus(string jobId)
+        {
+            ExpNetSuiteResult[] results;
+            lock (jobs)
+                if (jobs.TryGetValue(jobId ?? string.Empty, out results))
+                    return results;
+            return new[] { new ExpNetSuiteResult { JobId = jobId, Success = false, Message = "Unknown job '" + jobId + "'." } };
+        }
+
+        #endregion
+
+        #region Stateless operations (IWebConfigStatelessOperations)
+
+        public ConfigurationMetadata GetMetadata(ClientConnectInfo connectInfo, ConfigHeader header)
+        {
+            if (connectInfo == null)
+                throw Denied("Connect info is required.");
+            return Metadata(header);
+        }
+
+        public CreateConfigurationResult CreateConfigurationFromModel(ClientConnectInfo connectInfo, NewModelConfigParameters parameters)
+        {
+            return Stateless<CreateConfigurationResult>(connectInfo, parameters, () => Apply(Prepare(NewEngine(parameters.SeriesId, parameters.ModelId, parameters.ModelVariantId, parameters.LineItemId),
+                null, parameters.UILanguage, parameters.FormattingCulture), parameters));
+        }
+
+        public CreateConfigurationResult CreateConfigurationFromXml(ClientConnectInfo connectInfo, NewXmlConfigParameters parameters)
+        {
+            return Stateless<CreateConfigurationResult>(connectInfo, parameters, () => Apply(Prepare(XmlEngine(parameters), null, parameters.UILanguage, parameters.FormattingCulture), parameters));
+        }
+
+        public CreateConfigurationResult CreateConfigurationFromCopy(ClientConnectInfo connectInfo, NewCopyConfigParameters parameters)
+        {
+            return Stateless<CreateConfigurationResult>(connectInfo, parameters, () => Prepare(CopyEngine(parameters), parameters.ContextProperties, parameters.UILanguage, parameters.FormattingCulture));
+        }
+
+        public ReplaceConfigurationResult ReplaceConfigurationXml(ClientConnectInfo connectInfo, ReplaceXmlConfigParameters parameters)
+        {
+            return Stateless<ReplaceConfigurationResult>(connectInfo, parameters, () => Apply(Prepare(XmlEngine(parameters), null, parameters.UILanguage, parameters.FormattingCulture), parameters));
+        }
+
+        public DeleteConfigurationResult DeleteConfiguration(ClientConnectInfo connectInfo, DeleteConfigParameters parameters)
+        {
+            if (connectInfo == null)
+                throw Denied("Connect info is required.");
+            return Run(parameters, false, () =>
+            {
+                DeleteLineItem(parameters);
+                return new DeleteConfigurationResult { Header = parameters.Header, LineItemId = parameters.LineItemId };
+            });
+        }
+
+        public UpdateConfigurationResult UpdateConfiguration(ClientConnectInfo connectInfo, UpdateConfigParameters parameters, int lineItemId)
+        {
+            return Stateless<UpdateConfigurationResult>(connectInfo, parameters, () => Apply(CompatEngine.Load((string)SavedLineItem(parameters.Header, lineItemId)[0]), parameters));
+        }
+
+        /// <summary>The saved line item moves to the new series/model, keeping the selections the new model also has.</summary>
+        public ReplaceSeriesModelResult ReplaceSeriesModel(ClientConnectInfo connectInfo, ReplaceSeriesModelParameters parameters)
+        {
+            return Stateless<ReplaceSeriesModelResult>(connectInfo, parameters, () =>
+            {
+                CompatEngine old = CompatEngine.Load((string)SavedLineItem(parameters.Header, parameters.LineItemId)[0]);
+                CompatEngine engine = parameters.ValidateIdentifiers ? NewEngine(parameters.SeriesId, parameters.ModelId, null, parameters.LineItemId)
+                    : new CompatEngine(parameters.SeriesId, parameters.ModelId, null, parameters.LineItemId);
+                Prepare(engine, old.ContextProperties.Select(c => new ConfigContextProperty(c.Key, c.Value)).ToArray(), old.UILanguage, old.FormattingCulture);
+                foreach (Selection selection in old.Selections)
+                {
+                    UserCategory category = engine.CategoryOptionInfo.GetCategoryById(selection.CategoryId);
+                    UserOption option = category?.Options.FirstOrDefault(o => o.Id == selection.OptionId);
+                    if (option != null)
+                        engine.Select(category, option);
+                }
+                engine.IsDraft = parameters.AutoDraftMode || old.IsDraft;
+                engine.LockOnSave = old.LockOnSave;
+                return engine;
+            });
+        }
+
+        #endregion
+
         #region Helpers
 
         private sealed class Failure : Exception
@@ -334,6 +449,19 @@ namespace WebConfiguratorStandIn
                     result.StateGraph = StateGraph(engine, graphParameters);
             }
             return result;
+        }
+
+        /// <summary>Each stateless call signs in with its own connect info and saves at once.</summary>
+        private T Stateless<T>(ClientConnectInfo connectInfo, ConfigParameters parameters, Func<CompatEngine> make) where T : ConfigurationResult, new()
+        {
+            if (connectInfo == null)
+                throw Denied("Connect info is required.");
+            return Run(parameters, false, () =>
+            {
+                CompatEngine engine = make();
+                string xml = Save(engine, parameters.Header);
+                return new T { Header = parameters.Header, LineItemId = engine.ActualLineItemId, SessionContext = Context(engine), Configuration = new Configuration(xml) };
+            });
         }
 
         private static SessionContext Context(CompatEngine engine)
