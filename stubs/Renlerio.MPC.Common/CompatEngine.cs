@@ -151,13 +151,11 @@ namespace Renlerio.MPC.Common
 
         public bool HasMessagesToDisplay { get { return MessageSet.Messages.Any(); } }
 
-        public Selection Select(UserCategory category, UserOption option)
+        public void Select(UserCategory category, UserOption option)
         {
             int index = Selections.Where(s => s.OptionClientId == option.ClientId).Select(s => s.Index + 1).DefaultIfEmpty(0).Max();
-            var selection = new Selection(category.Id, option.Id, option.ClientId, index);
-            Selections.Add(selection);
+            Selections.Add(new Selection(category.Id, option.Id, option.ClientId, index));
             MessageSet.Messages.Clear();
-            return selection;
         }
 
         public void Deselect(Selection selection)
