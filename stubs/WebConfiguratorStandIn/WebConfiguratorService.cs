@@ -608,7 +608,7 @@ namespace WebConfiguratorStandIn
         /// <summary>The index-th selection of the option.</summary>
         private static Selection Selected(CompatEngine engine, string categoryId, string optionId, int index)
         {
-            string optionClientId = Category(engine, categoryId, optionId).ClientId + "." + optionId;
+            string optionClientId = Category(engine, categoryId, optionId).Options.First(o => o.Id == optionId).ClientId;
             return engine.Selections.Where(s => s.OptionClientId == optionClientId).ElementAtOrDefault(index)
                 ?? throw new ArgumentException("Option '" + optionId + "' has no selection " + index + ".");
         }
