@@ -41,12 +41,12 @@ namespace Renlerio.Services.WebConfigurator.Contracts
 				if(!string.IsNullOrEmpty(SpecText))
 				{
 					// Null or empty SpecText skips parsing and returns Spec unchanged.
-					StateGraphSpec sp;
-					if(Enum.TryParse(SpecText, true, out sp) == false)
+					StateGraphSpec spec;
+					if(Enum.TryParse(SpecText, true, out spec) == false)
 					{
 						throw new ArgumentException("The value '" + SpecText + "' is not a valid StateGraphSpec option.");
 					}
-					return sp;
+					return spec;
 				}
 
 				return Spec;

@@ -210,13 +210,12 @@ namespace Renlerio.Services.WebConfigurator.Contracts
 		/// </summary>
 		public static SetPropertyChangeEx StaticProperty(string categoryId, string propertyId, object value)
 		{
-			StaticPropertySpecifier ss = new StaticPropertySpecifier
-			{
-				CategoryId = categoryId
-			};
 			return new SetPropertyChangeEx
 			{
-				Specifier = ss,
+				Specifier = new StaticPropertySpecifier
+				{
+					CategoryId = categoryId
+				},
 				PropertyId = propertyId,
 				Value = value
 			};
@@ -228,15 +227,14 @@ namespace Renlerio.Services.WebConfigurator.Contracts
 		/// </summary>
 		public static SetPropertyChangeEx BySelectionIndex(string categoryId, string optionId, int selectionIndex, string propertyId, object value)
 		{
-			SelectionIndexSpecifier ss = new SelectionIndexSpecifier
-			{
-				CategoryId = categoryId,
-				OptionId = optionId,
-				SelectionIndex = selectionIndex
-			};
 			return new SetPropertyChangeEx
 			{
-				Specifier = ss,
+				Specifier = new SelectionIndexSpecifier
+				{
+					CategoryId = categoryId,
+					OptionId = optionId,
+					SelectionIndex = selectionIndex
+				},
 				PropertyId = propertyId,
 				Value = value
 			};
@@ -247,13 +245,12 @@ namespace Renlerio.Services.WebConfigurator.Contracts
 		/// </summary>
 		public static SetPropertyChangeEx ByRecordId(string recordId, string propertyId, object value)
 		{
-			RecordIdSpecifier ss = new RecordIdSpecifier
-			{
-				RecordId = recordId
-			};
 			return new SetPropertyChangeEx
 			{
-				Specifier = ss,
+				Specifier = new RecordIdSpecifier
+				{
+					RecordId = recordId
+				},
 				PropertyId = propertyId,
 				Value = value
 			};

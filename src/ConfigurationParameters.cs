@@ -592,7 +592,7 @@ namespace Renlerio.Services.WebConfigurator.Contracts
 		public GetMessagesParameters(string[] catIds, bool onlyErrorMessages)
 		{
 			// An empty array is turned into null, so "all categories" has a single wire form.
-			CategoryIds = ((catIds == null || catIds.Length == 0) ? null : new List<string>(catIds.AsEnumerable()));
+			CategoryIds = ((catIds == null || catIds.Length == 0) ? null : new List<string>(catIds));
 			this.OnlyErrorMessages = onlyErrorMessages;
 		}
 
